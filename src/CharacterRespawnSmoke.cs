@@ -1,0 +1,7 @@
+public class CharacterRespawnSmoke : CharacterRespawnTeleport
+{
+    protected override string Effect
+    {
+        get { return "Characters/Effects/RespawnSmoke"; }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OutGameEnvQuality : QualityObjects
+{
+    public Camera camera;
+}
