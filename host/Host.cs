@@ -28,11 +28,11 @@ public static class Host
         {
             Loop.Frame(FrameTime);
             next += FrameTime;
-            while (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out var line))
+            if (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out var line))
             {
                 if (line.Trim() == "quit") return;
-                if (line.StartsWith("wait ")) { waitUntil = clock.Elapsed.TotalSeconds + double.Parse(line.Substring(5)); break; }
-                Console.WriteLine(Command(line));
+                if (line.StartsWith("wait ")) waitUntil = clock.Elapsed.TotalSeconds + double.Parse(line.Substring(5));
+                else Console.Write(Command(line));
             }
             var rest = next - clock.Elapsed.TotalSeconds;
             if (rest > 0) Thread.Sleep(TimeSpan.FromSeconds(rest));
@@ -59,23 +59,24 @@ public static class Host
     public static string Command(string line)
     {
         line = line.Trim();
+        if (line == "") return "";
         if (line == "show") return Show();
         if (line == "pause" || line == "resume") { Loop.Broadcast("OnApplicationPause", line == "pause"); return ""; }
         var parts = line.Split(new[] { ' ' }, 2);
         var dot = parts[0].IndexOf('.');
-        if (dot < 0) return "unknown command: " + line;
+        if (dot < 0) return "unknown command: " + line + "\n";
         string typeName = parts[0].Substring(0, dot), member = parts[0].Substring(dot + 1);
         var target = Scene().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName);
-        if (target == null) return "no active " + typeName;
+        if (target == null) return "no active " + typeName + "\n";
         if (parts.Length == 1)
         {
             var method = target.GetType().GetMethod(member, BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes);
-            if (method == null) return "no button " + line;
-            try { method.Invoke(target, null); } catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); }
+            if (method == null) return "no button " + line + "\n";
+            try { method.Invoke(target, null); } catch (TargetInvocationException e) { return e.InnerException + "\n"; }
             return "";
         }
         var field = target.GetType().GetField(member, BindingFlags.Public | BindingFlags.Instance);
-        if (field == null) return "no field " + parts[0];
+        if (field == null) return "no field " + parts[0] + "\n";
         var value = field.GetValue(target);
         if (value is InputField input) input.text = parts[1];
         else if (value is Slider slider) slider.value = float.Parse(parts[1]);
