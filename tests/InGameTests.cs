@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class InGameTests
+{
+    /// <summary>alice (the host) and bob (whose posts the test makes) in a Playing session, bob near alice.</summary>
+    static Game Match(string bobZ = "2.5")
+    {
+        var game = new Game();
+        game.Post("OutGame/LoginSystem/Login.php", "Name", "bob", "Password", "pw");
+        game.SignIn("alice");
+        game.Post("OutGame/Play/SoloJoin.php", "ID", game.Player("bob").ID, "RandomSID", "s1", "Place", "Woods");
+        BobSync(game, "Idle", bobZ);
+        game.Tap("PlayButton.ButtonVoid");
+        game.UntilShown("InGame(Clone)/Name: alice");
+        game.UntilShown("Players/bob/PlayerCanvas(Clone)/Name: bob");
+        Assert.Contains("Players/alice/PlayerCanvas(Clone)/Name: alice", game.Screen);
+        return game;
+    }
+
+    static void BobSync(Game game, string doing, string z)
+    {
+        game.Post("InGame/Sync.php", "SID", "s1", "Name", "bob", "Doing", doing, "Target", "alice", "px", "0", "py", "0", "pz", z, "rx", "0", "ry", "0", "rz", "0");
+    }
+
+    [Fact]
+    public void APlayerNearAnotherUsesSkillsUntilTheOtherDiesAndWins()
+    {
+        using var game = Match();
+        game.UntilShown("Target/Name: bob");
+        game.Server.Sessions[0].Rows[0].HP = 3000;
+        game.Tap("PlayerUI.S0");
+        var alice = game.Find<Player>();
+        game.Until(() => alice.anim.state == "S0", 5, "alice's S0");
+        game.Until(() => game.Find<DestroyObject>()?.name == "S0(Clone)", 5, "the S0 effect");
+        game.UntilShown("bob/PlayerCanvas(Clone)/DMG Text(Clone): -", 5);
+        game.UntilShown("GameOver/Rank: 1");
+        Assert.Equal("Dead", game.Server.Sessions[0].Rows[0].State);
+        game.Until(() => game.Player("alice").Victory == 1, 5, "the Victory");
+        Assert.Contains("GameOver/Killed: 1", game.Screen);
+        Assert.Equal(1, game.Player("alice").Killed);
+
+        game.Tap("PlayerUI.Out");
+        game.UntilShown("Interface/Name: alice[");
+        Assert.Equal("null", game.Player("alice").SID);
+    }
+
+    [Fact]
+    public void TheJoystickMovesThePlayerAndTheOtherSidePlaysItsSkill()
+    {
+        using var game = Match("8");
+        var alice = game.Find<Player>();
+        var start = alice.transform.position;
+        game.Tap("Joystick.Vertical 1");
+        game.Wait(1);
+        Assert.Equal("RunForward", alice.anim.state);
+        game.Tap("Joystick.Vertical 0");
+        Assert.True(alice.transform.position.z > start.z + 0.5f);
+        game.Until(() => float.Parse(game.Server.Sessions[0].Rows[1].pz) > start.z + 0.5f, 2, "alice's position on the server");
+
+        BobSync(game, "S0", "8");
+        var bob = game.Find<OtherPlayer>();
+        game.Until(() => bob.anim.state == "S0", 5, "bob's S0");
+    }
+
+    [Fact]
+    public void ThePlayerWhoseHPReachesZeroLosesAndPlusHPHeals()
+    {
+        using var game = Match();
+        var rows = game.Server.Sessions[0].Rows;
+        game.Post("InGame/MinusHP.php", "SID", "s1", "Name", "bob", "Target", "alice", "ATK", "1000");
+        game.UntilShown("InGame(Clone)/HP: 55780/56780");
+        game.UntilShown("alice/PlayerCanvas(Clone)/DMG Text(Clone): -1000");
+        game.Wait(10);
+        game.Tap("PlayerUI.PlusHP");
+        game.UntilShown("InGame(Clone)/HP: 56780/56780");
+        Assert.Contains("InGame(Clone)/HPCount: 24", game.Screen);
+
+        game.Post("InGame/MinusHP.php", "SID", "s1", "Name", "bob", "Target", "alice", "ATK", "60000");
+        game.UntilShown("GameOver/Rank:");
+        game.Until(() => game.Player("alice").Loss == 1, 5, "the Loss");
+        Assert.Equal(0, game.Player("alice").Victory);
+    }
+}
