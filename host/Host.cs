@@ -46,7 +46,7 @@ public static class Host
         Prefabs();
         SceneManager.Add("Main", () => MainScene(server));
         SceneManager.LoadScene("Main");
-        Loop.Frame(FrameTime);
+        Wait(2 * FrameTime);
     }
 
     /// <summary>Runs frames for the given seconds of game time, as fast as they go.</summary>
