@@ -82,5 +82,46 @@ public class InGameTests
         game.UntilShown("GameOver/Rank:");
         game.Until(() => game.Player("alice").Loss == 1, 5, "the Loss");
         Assert.Equal(0, game.Player("alice").Victory);
+
+        game.Tap("PlayerUI.Restart");
+        game.UntilShown("Interface/Name: alice[");
+        Assert.Equal("null", game.Player("alice").SID);
+    }
+
+    [Fact]
+    public void PartyMembersShowTheirHPAndAPausedPlayerIsAway()
+    {
+        using var game = new Game();
+        game.Post("OutGame/LoginSystem/Login.php", "Name", "bob", "Password", "pw");
+        game.SignIn("alice");
+        game.Tap("Party.CREATE");
+        game.UntilShown("Interface/LeaveParty/Label");
+        var party = game.Player("alice").Party;
+        game.Post("OutGame/Party/Invite.php", "PartyID", party, "Inviter", "alice", "Invited", "bob");
+        game.Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", game.Server.PartyInvites[0].aid, "PartyID", party, "PlayerID", game.Player("bob").ID);
+        game.Post("OutGame/Party/ChangeState.php", "ID", party, "PlayerID", game.Player("bob").ID, "State", "Ready");
+        game.UntilShown("PartyPrefabe(Clone)/Name: bob[Ready]");
+        game.Tap("PlayButton.ButtonVoid");
+        game.UntilShown("InGame(Clone)/Name: alice");
+        game.Post("InGame/Sync.php", "SID", game.Player("bob").SID, "Name", "bob", "Doing", "Idle", "Target", "null", "px", "0", "py", "0", "pz", "9", "rx", "0", "ry", "0", "rz", "0");
+        game.UntilShown("Players/bob/PlayerCanvas(Clone)/Name: bob");
+        game.Tap("InGameParty.Set");
+        game.UntilShown("Member(Clone)/Name: bob", 3);
+        Assert.Contains("Member(Clone)/HP: 56780/56780", game.Screen);
+
+        var row = game.Server.Sessions[0].Rows.Find(r => r.Player.Name == "alice");
+        game.Tap("pause");
+        game.Until(() => row.State == "Away", 3, "Away");
+        game.Tap("resume");
+        game.Until(() => row.State == "Alive", 3, "Alive");
+
+        var alice = game.Find<Player>();
+        alice.MyCamera.transform.localPosition = Vector3.zero;
+        game.Tap("PlayerUI.RestCamera");
+        Assert.Equal(3.45f, alice.MyCamera.transform.localPosition.y);
+        alice.Busy = true;
+        game.Tap("PlayerUI.Respawn");
+        game.Wait(0.1f);
+        Assert.False(alice.Busy);
     }
 }

@@ -51,7 +51,7 @@ namespace ArabicSupport
                 if (ligature >= 0)
                 {
                     shaped.Append((char)(0xFEF5 + ligature * 2 + (before ? 1 : 0)));
-                    letters.Remove(n, 1);
+                    i = n;
                     continue;
                 }
                 int form = forms == 1 ? 0 : before && after ? 3 : after ? 2 : before ? 1 : 0;
