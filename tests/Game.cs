@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,8 @@ public class Game : IDisposable
         Server.Start(port);
         url = "http://127.0.0.1:" + port;
         PlayerPrefs.DeleteAll();
+        // A new app: the billing controller that Purchaser keeps in a static is not there yet.
+        typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Host.Setup(url);
     }
