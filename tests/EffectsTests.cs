@@ -25,8 +25,7 @@ public class EffectsTests
         game.Tap("Party.CREATE");
         game.UntilShown("Interface/LeaveParty/Label");
         var party = game.Player("alice").Party;
-        game.Post("OutGame/Party/Invite.php", "PartyID", party, "Inviter", "alice", "Invited", "bob");
-        game.Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", game.Server.PartyInvites[0].aid, "PartyID", party, "PlayerID", game.Player("bob").ID);
+        game.Join("bob");
         game.Until(() => game.Find<OutGame>().p1P.GetComponentsInChildren<RotateCharacter>().Length == 1, 5, "bob's model");
         game.Post("OutGame/Party/Out.php", "ID", party, "PlayerID", game.Player("bob").ID, "NextLeader", "null");
         game.Until(() => Named("RespawnSmoke(Clone)").Length == 1, 5, "the smoke");

@@ -65,6 +65,15 @@ public class Game : IDisposable
         Wait(2.5f);
     }
 
+    /// <summary>Another player joins the host player's party by that player's posts; the answer to the accept.</summary>
+    public string Join(string name)
+    {
+        var party = Player("alice").Party;
+        Post("OutGame/Party/Invite.php", "PartyID", party, "Inviter", "alice", "Invited", name);
+        var invite = Server.PartyInvites.Find(i => i.To == Player(name).ID);
+        return Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", invite.aid, "PartyID", party, "PlayerID", Player(name).ID);
+    }
+
     public T Find<T>() { return Host.Scene().SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault(); }
 
     public GameServer.Player Player(string name) { return Server.ByName(name); }

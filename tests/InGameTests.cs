@@ -97,12 +97,12 @@ public class InGameTests
         game.Tap("Party.CREATE");
         game.UntilShown("Interface/LeaveParty/Label");
         var party = game.Player("alice").Party;
-        game.Post("OutGame/Party/Invite.php", "PartyID", party, "Inviter", "alice", "Invited", "bob");
-        game.Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", game.Server.PartyInvites[0].aid, "PartyID", party, "PlayerID", game.Player("bob").ID);
+        game.Join("bob");
         game.Post("OutGame/Party/ChangeState.php", "ID", party, "PlayerID", game.Player("bob").ID, "State", "Ready");
         game.UntilShown("PartyPrefabe(Clone)/Name: bob[Ready]");
         game.Tap("PlayButton.ButtonVoid");
         game.UntilShown("InGame(Clone)/Name: alice");
+        Assert.Equal(game.Player("alice").SID, game.Player("bob").SID);
         game.Post("InGame/Sync.php", "SID", game.Player("bob").SID, "Name", "bob", "Doing", "Idle", "Target", "null", "px", "0", "py", "0", "pz", "9", "rx", "0", "ry", "0", "rz", "0");
         game.UntilShown("Players/bob/PlayerCanvas(Clone)/Name: bob");
         game.Tap("InGameParty.Set");

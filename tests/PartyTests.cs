@@ -12,15 +12,6 @@ public class PartyTests
         return game;
     }
 
-    static string Join(Game game, string name)
-    {
-        var party = game.Player("alice").Party;
-        game.Post("OutGame/Party/Invite.php", "PartyID", party, "Inviter", "alice", "Invited", name);
-        var invite = game.Post("OutGame/Party/Requests.php", "Name", name);
-        var aid = invite.Substring(invite.IndexOf("aid:") + 4).Split(',')[0];
-        return game.Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", aid, "PartyID", party, "PlayerID", game.Player(name).ID);
-    }
-
     [Fact]
     public void TheLeaderInvitesSeesMembersAndKicksOrHandsOver()
     {
@@ -48,7 +39,7 @@ public class PartyTests
         game.Tap("PartyInfo.GetPlayerInfo");
         game.UntilShown("PlayerInfoUI/Name: bob[0]");
 
-        Assert.Equal("Joined", Join(game, "carol"));
+        Assert.Equal("Joined", game.Join("carol"));
         game.UntilShown("Name: carol[Waiting]");
         game.Tap("PartyInfo.Kick");
         game.UntilShown("Notification(Clone)/Text: The player was kicked");
@@ -106,7 +97,7 @@ public class PartyTests
         using var game = Lobby("bob", "carol", "dave", "erin", "frank");
         game.Tap("Party.CREATE");
         game.UntilShown("Interface/LeaveParty/Label");
-        foreach (var name in new[] { "bob", "carol", "dave", "erin" }) Assert.Equal("Joined", Join(game, name));
+        foreach (var name in new[] { "bob", "carol", "dave", "erin" }) Assert.Equal("Joined", game.Join(name));
         game.Tap("PartyInvite.PlayerName frank");
         game.Tap("PartyInvite.To_WWW");
         game.UntilShown("Notification(Clone)/Text: Party Full");

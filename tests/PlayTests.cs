@@ -25,22 +25,4 @@ public class PlayTests
         Assert.Equal("Playing", game.Server.Sessions[0].State);
         Assert.Equal(game.Player("alice").SID, game.Player("bob").SID);
     }
-
-    [Fact]
-    public void AReadyPartyJoinsTogether()
-    {
-        using var game = new Game();
-        game.Post("OutGame/LoginSystem/Login.php", "Name", "bob", "Password", "pw");
-        game.SignIn("alice");
-        game.Tap("Party.CREATE");
-        game.UntilShown("Interface/LeaveParty/Label");
-        var party = game.Player("alice").Party;
-        game.Post("OutGame/Party/Invite.php", "PartyID", party, "Inviter", "alice", "Invited", "bob");
-        game.Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", game.Server.PartyInvites[0].aid, "PartyID", party, "PlayerID", game.Player("bob").ID);
-        game.Post("OutGame/Party/ChangeState.php", "ID", party, "PlayerID", game.Player("bob").ID, "State", "Ready");
-        game.UntilShown("PartyPrefabe(Clone)/Name: bob[Ready]");
-        game.Tap("PlayButton.ButtonVoid");
-        game.UntilShown("InGame(Clone)/Name: alice");
-        Assert.Equal(game.Player("alice").SID, game.Player("bob").SID);
-    }
 }
