@@ -272,8 +272,9 @@ public static class Host
             {
                 var character = Child<Animator>(name, null).gameObject;
                 character.AddComponent<CharacterController>();
-                character.AddComponent<Collider>().isTrigger = true;
-                character.GetComponent<Collider>().radius = 1.5f;
+                var reach = character.AddComponent<Collider>();
+                reach.isTrigger = true;
+                reach.radius = 1.5f;
                 var camera = Child<Camera>("Camera", character.transform);
                 camera.transform.localPosition = new Vector3(0, 3.45f, -3.45f);
                 camera.transform.localRotation = Quaternion.Euler(25, 0, 0);

@@ -48,19 +48,21 @@ public class InGameTests
     }
 
     [Fact]
-    public void TheJoystickMovesThePlayerAndTheOtherSidePlaysItsSkill()
+    public void TheJoystickMovesThePlayerNearTheOtherAndTheOtherSidePlaysItsSkill()
     {
-        using var game = Match("8");
+        using var game = Match("0");
         var alice = game.Find<Player>();
-        var start = alice.transform.position;
-        game.Tap("Joystick.Vertical 1");
+        Assert.Equal(4, alice.transform.position.z);
+        game.Tap("Joystick.Vertical -1");
         game.Wait(1);
-        Assert.Equal("RunForward", alice.anim.state);
+        Assert.Equal("RunBack", alice.anim.state);
+        game.UntilShown("Target/Name: bob", 1);
         game.Tap("Joystick.Vertical 0");
-        Assert.True(alice.transform.position.z > start.z + 0.5f);
-        game.Until(() => float.Parse(game.Server.Sessions[0].Rows[1].pz) > start.z + 0.5f, 2, "alice's position on the server");
+        Assert.InRange(alice.transform.position.z, 2, 3.2f);
+        var row = game.Server.Sessions[0].Rows[1];
+        game.Until(() => float.Parse(row.pz) < 3.2f && row.Doing == "Idle", 2, "alice's position and Idle on the server");
 
-        BobSync(game, "S0", "8");
+        BobSync(game, "S0", "0");
         var bob = game.Find<OtherPlayer>();
         game.Until(() => bob.anim.state == "S0", 5, "bob's S0");
     }
