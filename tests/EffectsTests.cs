@@ -43,7 +43,7 @@ public class EffectsTests
         {
             var prefab = Resources.Load<GameObject>("Characters/" + path);
             var effect = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
-            effect.GetComponent<Target>()?.GetType().GetField("target").SetValue(effect.GetComponent<Target>(), target);
+            effect.GetComponent<Target>().target = target;
             return effect;
         }
 

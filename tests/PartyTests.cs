@@ -28,7 +28,7 @@ public class PartyTests
         game.UntilShown("Interface/Mode: Party");
         game.Tap("PlayerInfo.Invite_Party");
         game.UntilShown("Notification(Clone)/Text: Player successfully invited");
-        var invite = game.Post("OutGame/Party/Requests.php", "Name", "bob");
+        Assert.Contains("Inviter:alice,", game.Post("OutGame/Party/Requests.php", "Name", "bob"));
         game.Post("OutGame/Party/Replay.php", "Replay", "Accept", "RequestID", game.Server.PartyInvites[0].aid, "PartyID", game.Player("alice").Party, "PlayerID", game.Player("bob").ID);
         game.UntilShown("PartyPrefabe(Clone)/Name: bob[Waiting]");
         Assert.Contains("PartyPrefabe(Clone)/Kick/Label", game.Screen);
