@@ -214,24 +214,8 @@ public static class Host
                 notice.text = Label("Text", notice.transform);
                 return notice.gameObject;
             });
-        Resources.Add("Sys/UI/Notices/PartyInvite", () =>
-        {
-            var invite = Child<PartyInviteInfo>("PartyInvite", null);
-            invite.txt = Label("Text", invite.transform);
-            invite.TimerTxt = Label("Timer", invite.transform);
-            Button("Accept", invite.transform);
-            Button("Cancel", invite.transform);
-            return invite.gameObject;
-        });
-        Resources.Add("Sys/UI/Notices/FriendRequest", () =>
-        {
-            var request = Child<FriendRequestInfo>("FriendRequest", null);
-            request.txt = Label("Text", request.transform);
-            request.TimerTxt = Label("Timer", request.transform);
-            Button("Accept", request.transform);
-            Button("Cancel", request.transform);
-            return request.gameObject;
-        });
+        Resources.Add("Sys/UI/Notices/PartyInvite", () => Invitation<PartyInviteInfo>("PartyInvite", (i, text, timer) => { i.txt = text; i.TimerTxt = timer; }));
+        Resources.Add("Sys/UI/Notices/FriendRequest", () => Invitation<FriendRequestInfo>("FriendRequest", (i, text, timer) => { i.txt = text; i.TimerTxt = timer; }));
         foreach (var name in new[] { "RespawnTeleport", "RespawnSmoke" })
             Resources.Add("Characters/Effects/" + name, () => Child<DestroyObject>(name, null).gameObject);
         Resources.Add("InGame/InGame", InGamePrefab);
@@ -281,6 +265,16 @@ public static class Host
                 return character;
             });
         SkillEffects();
+    }
+
+    /// <summary>An invitation notice: its text, its timer, Accept and Cancel.</summary>
+    static GameObject Invitation<T>(string name, Action<T, Text, Text> wire) where T : Component
+    {
+        var invitation = Child<T>(name, null);
+        wire(invitation, Label("Text", invitation.transform), Label("Timer", invitation.transform));
+        Button("Accept", invitation.transform);
+        Button("Cancel", invitation.transform);
+        return invitation.gameObject;
     }
 
     static GameObject OutGamePrefab()
