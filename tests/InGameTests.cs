@@ -6,10 +6,11 @@ using Xunit;
 public class InGameTests
 {
     /// <summary>alice (the host) and bob (whose posts the test makes) in a Playing session, bob near alice.</summary>
-    static Game Match(string bobZ = "2.5")
+    static Game Match(string bobZ = "2.5", string bobCharacter = "GokuBlackRose")
     {
         var game = new Game();
         game.Post("OutGame/LoginSystem/Login.php", "Name", "bob", "Password", "pw");
+        game.Player("bob").PlayCharacter = bobCharacter;
         game.SignIn("alice");
         game.Post("OutGame/Play/SoloJoin.php", "ID", game.Player("bob").ID, "RandomSID", "s1", "Place", "Woods");
         BobSync(game, "Idle", bobZ);
@@ -50,7 +51,7 @@ public class InGameTests
     [Fact]
     public void TheJoystickMovesThePlayerNearTheOtherAndTheOtherSidePlaysItsSkill()
     {
-        using var game = Match("0");
+        using var game = Match("0", "YoRHa");
         var alice = game.Find<Player>();
         Assert.Equal(4, alice.transform.position.z);
         game.Tap("Joystick.Vertical -1");
@@ -65,6 +66,8 @@ public class InGameTests
         BobSync(game, "S0", "0");
         var bob = game.Find<OtherPlayer>();
         game.Until(() => bob.anim.state == "S0", 5, "bob's S0");
+        Assert.NotNull(bob.GetComponent<YoRHa>());
+        game.Until(() => bob.GetComponentsInChildren<DestroyObject>().Length == 1, 1, "YoRHa's S0 effect");
     }
 
     [Fact]
