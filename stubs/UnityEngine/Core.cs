@@ -359,7 +359,7 @@ namespace UnityEngine
             {
                 if (obj is GameObject go)
                 {
-                    Walk(go, o => { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }, false);
+                    MarkDestroyed(go);
                     if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                     roots.Remove(go);
                 }
@@ -371,7 +371,7 @@ namespace UnityEngine
             }
             destroyQueue.Clear();
             if (sceneToLoad == null) return;
-            foreach (var root in roots) Walk(root, o => { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }, false);
+            roots.ForEach(MarkDestroyed);
             roots.Clear();
             coroutines.Clear();
             loading = true;
@@ -381,6 +381,11 @@ namespace UnityEngine
             Built(roots);
             loading = false;
             foreach (var root in roots.ToArray()) Wake(root);
+        }
+
+        static void MarkDestroyed(GameObject go)
+        {
+            Walk(go, o => { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }, false);
         }
 
         internal static void Built(IEnumerable<GameObject> built)
