@@ -156,6 +156,7 @@ public class Player : MonoBehaviour {
         Busy = true;
         anim.Play("Dead");
         yield return new WaitForSeconds(1f);
+        playerUI.GameOverBool = true;
         playerUI.GameOver();
         Destroy(playerSounds.gameObject);
         Destroy(this);

@@ -10,7 +10,9 @@ public class ServerData : MonoBehaviour{
 	public PlayerData playerData;
 	public InGame inGame;
 	public PlayerUI playerUI;
+	public InGameParty inGameParty;
 	float timer;
+	bool partySet;
 
     void Start(){
     	GC = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
@@ -18,6 +20,7 @@ public class ServerData : MonoBehaviour{
 		playerData = GameObject.FindGameObjectWithTag("GameController").GetComponent<PlayerData>();
 		inGame = GetComponent<InGame>();
 		playerUI = GetComponent<PlayerUI>();
+		inGameParty = GetComponent<InGameParty>();
     }
 
     void Update(){
@@ -56,6 +59,10 @@ public class ServerData : MonoBehaviour{
 		if(Available){
 			list = www.text.Split(';');
 			Spawn();
+			if(!partySet){
+				partySet = true;
+				inGameParty.Set();
+			}
 		}
     }
 

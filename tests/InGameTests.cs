@@ -87,6 +87,11 @@ public class InGameTests
         game.UntilShown("GameOver/Rank:");
         game.Until(() => game.Player("alice").Loss == 1, 5, "the Loss");
         Assert.Equal(0, game.Player("alice").Victory);
+        game.Post("InGame/Out.php", "SID", "s1", "Name", "bob");
+        Assert.Equal("Dead", rows.Find(r => r.Player.Name == "bob").State);
+        game.Wait(3);
+        Assert.Contains("GameOver/Rank: 2", game.Screen);
+        Assert.Equal(0, game.Player("alice").Victory);
 
         game.Tap("PlayerUI.Restart");
         game.UntilShown("Interface/Name: alice[");
@@ -94,10 +99,11 @@ public class InGameTests
     }
 
     [Fact]
-    public void PartyMembersShowTheirHPAndAPausedPlayerIsAway()
+    public void APartyWaitsForAnotherSideItsMembersShowTheirHPAndAPausedPlayerIsAway()
     {
         using var game = new Game();
         game.Post("OutGame/LoginSystem/Login.php", "Name", "bob", "Password", "pw");
+        game.Post("OutGame/LoginSystem/Login.php", "Name", "carol", "Password", "pw");
         game.SignIn("alice");
         game.Tap("Party.CREATE");
         game.UntilShown("Interface/LeaveParty/Label");
@@ -106,13 +112,16 @@ public class InGameTests
         game.Post("OutGame/Party/ChangeState.php", "ID", party, "PlayerID", game.Player("bob").ID, "State", "Ready");
         game.UntilShown("PartyPrefabe(Clone)/Name: bob[Ready]");
         game.Tap("PlayButton.ButtonVoid");
+        game.UntilShown("Wait/PlayersCount: 2/20");
+        game.Wait(2);
+        Assert.Equal("Waiting", game.Server.Sessions[0].State);
+        game.Post("OutGame/Play/SoloJoin.php", "ID", game.Player("carol").ID, "RandomSID", "s2", "Place", "Woods");
         game.UntilShown("InGame(Clone)/Name: alice");
-        Assert.Equal(game.Player("alice").SID, game.Player("bob").SID);
-        game.Post("InGame/Sync.php", "SID", game.Player("bob").SID, "Name", "bob", "Doing", "Idle", "Target", "null", "px", "0", "py", "0", "pz", "9", "rx", "0", "ry", "0", "rz", "0");
-        game.UntilShown("Players/bob/PlayerCanvas(Clone)/Name: bob");
-        game.Tap("InGameParty.Set");
+        game.UntilShown("Players/carol/PlayerCanvas(Clone)/Name: carol");
         game.UntilShown("Member(Clone)/Name: bob", 3);
         Assert.Contains("Member(Clone)/HP: 56780/56780", game.Screen);
+        Assert.DoesNotContain("Member(Clone)/Name: carol", game.Screen);
+        Assert.DoesNotContain("GameOver/Rank", game.Screen);
 
         var row = game.Server.Sessions[0].Rows.Find(r => r.Player.Name == "alice");
         game.Tap("pause");

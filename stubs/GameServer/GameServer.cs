@@ -90,6 +90,12 @@ public class GameServer
     Party PartyOf(string id) { return Parties.FirstOrDefault(p => p.ID == id); }
     Session SessionOf(string sid) { return Sessions.FirstOrDefault(s => s.SID == sid); }
     Row RowOf(Session s, string name) { return s?.Rows.FirstOrDefault(r => r.Player.Name == name); }
+    Row RowFor(Session s, Player p)
+    {
+        var row = RowOf(s, p.Name);
+        if (row == null) s.Rows.Add(row = new Row { Player = p, HP = p.ATK * 20 });
+        return row;
+    }
 
     string Record(Player p)
     {
@@ -324,7 +330,9 @@ public class GameServer
             {
                 var s = SessionOf(f["SID"]);
                 if (s == null) return "error , try again";
-                if (s.Players.Count >= 2) s.State = "Playing";
+                if (s.Players.Select(p => p.Party == "null" ? p.ID : "party " + p.Party).Distinct().Count() < 2) return "done";
+                s.State = "Playing";
+                foreach (var p in s.Players) RowFor(s, p);
                 return "done";
             },
             ["OutGame/Play/Out.php"] = f =>
@@ -343,8 +351,7 @@ public class GameServer
                 var s = SessionOf(f["SID"]);
                 var p = ByName(f["Name"]);
                 if (s == null || p == null) return "error , try again";
-                var row = RowOf(s, p.Name);
-                if (row == null) s.Rows.Add(row = new Row { Player = p, HP = p.ATK * 20 });
+                var row = RowFor(s, p);
                 row.Doing = f["Doing"]; row.Target = f["Target"];
                 row.px = f["px"]; row.py = f["py"]; row.pz = f["pz"]; row.rx = f["rx"]; row.ry = f["ry"]; row.rz = f["rz"];
                 return "data is : " + string.Concat(s.Rows.Select(r =>
@@ -394,7 +401,8 @@ public class GameServer
                 var s = SessionOf(f["SID"]);
                 var p = ByName(f["Name"]);
                 if (p == null) return "error , try again";
-                s?.Rows.RemoveAll(r => r.Player == p);
+                var row = RowOf(s, p.Name);
+                if (row != null) row.State = "Dead";
                 s?.Players.Remove(p);
                 p.SID = "null";
                 return "out";
