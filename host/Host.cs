@@ -12,6 +12,7 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UPersian.Components;
 
 public static class Host
 {
@@ -120,9 +121,13 @@ public static class Host
         return label;
     }
 
+    /// <summary>A text that can show Arabic: the game's RtlText, which shapes and orders what it shows.</summary>
+    static Text Rtl(string name, Transform parent) { return Child<RtlText>(name, parent); }
+
     static Text Label(string name, Transform parent, string us, string eg)
     {
-        var label = Label(name, parent, us);
+        var label = Rtl(name, parent);
+        label.text = us;
         var language = label.gameObject.AddComponent<Language>();
         language.US = us;
         language.EG = eg;
@@ -211,7 +216,7 @@ public static class Host
             Resources.Add("Sys/UI/Notices/" + name, () =>
             {
                 var notice = Child<NoticeInfo>(name, null);
-                notice.text = Label("Text", notice.transform);
+                notice.text = Rtl("Text", notice.transform);
                 return notice.gameObject;
             });
         Resources.Add("Sys/UI/Notices/PartyInvite", () => Invitation<PartyInviteInfo>("PartyInvite", (i, text, timer) => { i.txt = text; i.TimerTxt = timer; }));
@@ -271,7 +276,7 @@ public static class Host
     static GameObject Invitation<T>(string name, Action<T, Text, Text> wire) where T : Component
     {
         var invitation = Child<T>(name, null);
-        wire(invitation, Label("Text", invitation.transform), Label("Timer", invitation.transform));
+        wire(invitation, Rtl("Text", invitation.transform), Label("Timer", invitation.transform));
         Button("Accept", invitation.transform);
         Button("Cancel", invitation.transform);
         return invitation.gameObject;
@@ -316,8 +321,8 @@ public static class Host
         party.LeaveButton = Button("LeaveParty", interfaceWindow, false);
         party.NextPlaceButton = Button("NextPlace", interfaceWindow);
         party.BackPlaceButton = Button("BackPlace", interfaceWindow);
-        party.placeSwitch.text = Label("Place", interfaceWindow);
-        party.partyModeSwitch.text = Label("Mode", interfaceWindow);
+        party.placeSwitch.text = Rtl("Place", interfaceWindow);
+        party.partyModeSwitch.text = Rtl("Mode", interfaceWindow);
         playButton.ButtonIcon = Child<Image>("PlayButton", interfaceWindow);
         play.WaitUI = Go("Wait", interfaceWindow, false);
         play.PlayersCountText = Label("PlayersCount", play.WaitUI.transform);

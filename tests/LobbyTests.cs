@@ -1,5 +1,7 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using UPersian.Utils;
 using Xunit;
 
 public class LobbyTests
@@ -50,7 +52,7 @@ public class LobbyTests
         game.Tap("GameSettings.ChangeLanguage");
         game.Wait(0.1f);
         Assert.Contains("Flag: OutGame/UI/Icons/Flags/EG", game.Screen);
-        Assert.Contains("LanguageLabel: اللغة", game.Screen);
+        Assert.Contains("LanguageLabel: " + "اللغة".RtlFix(), game.Screen);
         game.Tap("GameSettings.HELP");
     }
 
@@ -66,12 +68,14 @@ public class LobbyTests
         game.Tap("GameSettings.ChangeLanguage");
         game.Tap("OutGame.INTERFACE");
         game.Wait(0.1f);
-        Assert.Contains("Interface/Place: الغابة", game.Screen);
-        Assert.Contains("Interface/Mode: فردي", game.Screen);
-        Assert.Contains("Interface/StoreLabel: المتجر", game.Screen);
+        Assert.Contains("Interface/Place: " + "الغابة".RtlFix(), game.Screen);
+        Assert.Contains("Interface/Mode: " + "فردي".RtlFix(), game.Screen);
+        Assert.Contains("Interface/StoreLabel: " + "المتجر".RtlFix(), game.Screen);
+        var store = game.Screen.Split('\n').First(line => line.Contains("Interface/StoreLabel: ")).Split(": ")[1].Trim();
+        Assert.All(store, c => Assert.InRange(c, '\uFE70', '\uFEFF'));
         game.Tap("Party.CREATE");
-        game.UntilShown("Notification(Clone)/Text: تم إنشاء الفريق");
-        game.UntilShown("Interface/Mode: فريق");
+        game.UntilShown("Notification(Clone)/Text: " + "تم إنشاء الفريق".RtlFix());
+        game.UntilShown("Interface/Mode: " + "فريق".RtlFix());
     }
 
     [Fact]
