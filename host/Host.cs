@@ -64,10 +64,18 @@ public static class Host
         if (line == "show") return Show();
         if (line == "pause" || line == "resume") { Loop.Broadcast("OnApplicationPause", line == "pause"); return ""; }
         var parts = line.Split(new[] { ' ' }, 2);
+        if (parts[0] == "drag")
+        {
+            var drag = parts[1].Split(' ');
+            var pressed = First(drag[0]);
+            if (pressed == null) return "no active " + drag[0] + "\n";
+            Drag(pressed.gameObject, float.Parse(drag[1]));
+            return "";
+        }
         var dot = parts[0].IndexOf('.');
         if (dot < 0) return "unknown command: " + line + "\n";
         string typeName = parts[0].Substring(0, dot), member = parts[0].Substring(dot + 1);
-        var target = Scene().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName);
+        var target = First(typeName);
         if (target == null) return "no active " + typeName + "\n";
         if (parts.Length == 1)
         {
@@ -84,6 +92,24 @@ public static class Host
         else if (value is Toggle toggle) toggle.isOn = bool.Parse(parts[1]);
         else field.SetValue(target, Convert.ChangeType(parts[1], field.FieldType, CultureInfo.InvariantCulture));
         return "";
+    }
+
+    static MonoBehaviour First(string typeName)
+    {
+        return Scene().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName);
+    }
+
+    /// <summary>The mouse pressed over the object at the screen's centre, moved dx pixels to the right over five frames, released.</summary>
+    static void Drag(GameObject over, float dx)
+    {
+        var start = new Vector3(Camera.ScreenWidth / 2, Camera.ScreenHeight / 2, 0);
+        for (int i = 0; i <= 5; i++)
+        {
+            Input.Mouse(over, start + new Vector3(dx * i / 5, 0, 0));
+            Loop.Frame(FrameTime);
+        }
+        Input.Mouse(null, start + new Vector3(dx, 0, 0));
+        Loop.Frame(FrameTime);
     }
 
     public static GameObject[] Scene() { return SceneManager.GetActiveScene().GetRootGameObjects(); }
@@ -159,6 +185,7 @@ public static class Host
         gc.BackGroundMusic = Child<AudioSource>("BackGroundMusic", t);
         gc.Click = Child<AudioSource>("Click", t);
         gc.GCCamera = Child<Camera>("Camera", t);
+        gc.GCCamera.tag = "MainCamera";
         gc.LoadingScreen = Go("LoadingScreen", t, false);
         Label("Text", gc.LoadingScreen.transform, "Loading...", "جار التحميل...");
         var spinner = Child<GIFAnimation>("Spinner", gc.LoadingScreen.transform);
@@ -265,6 +292,7 @@ public static class Host
                 reach.isTrigger = true;
                 reach.radius = 1.5f;
                 var camera = Child<Camera>("Camera", character.transform);
+                camera.tag = "MainCamera";
                 camera.transform.localPosition = new Vector3(0, 3.45f, -3.45f);
                 camera.transform.localRotation = Quaternion.Euler(25, 0, 0);
                 return character;

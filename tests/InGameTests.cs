@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,12 +7,13 @@ using Xunit;
 public class InGameTests
 {
     /// <summary>alice (the host) and bob (whose posts the test makes) in a Playing session, bob near alice.</summary>
-    static Game Match(string bobZ = "2.5", string bobCharacter = "GokuBlackRose")
+    static Game Match(string bobZ = "2.5", string bobCharacter = "GokuBlackRose", Action<Game> inLobby = null)
     {
         var game = new Game();
         game.Post("OutGame/LoginSystem/Login.php", "Name", "bob", "Password", "pw");
         game.Player("bob").PlayCharacter = bobCharacter;
         game.SignIn("alice");
+        inLobby?.Invoke(game);
         game.Post("OutGame/Play/SoloJoin.php", "ID", game.Player("bob").ID, "RandomSID", "s1", "Place", "Woods");
         BobSync(game, "Idle", bobZ);
         game.Tap("PlayButton.ButtonVoid");
@@ -68,6 +70,25 @@ public class InGameTests
         game.Until(() => bob.anim.state == "S0", 5, "bob's S0");
         Assert.NotNull(bob.GetComponent<YoRHa>());
         game.Until(() => bob.GetComponentsInChildren<DestroyObject>().Length == 1, 1, "YoRHa's S0 effect");
+    }
+
+    [Fact]
+    public void AMouseDragTurnsTheLobbyModelAndThePlayer()
+    {
+        using var game = Match(inLobby: lobby =>
+        {
+            var model = lobby.Find<RotateCharacter>().transform;
+            Assert.Equal(0, model.rotation.eulerAngles.y);
+            lobby.Tap("drag RotateCharacter 200");
+            Assert.NotEqual(0, model.rotation.eulerAngles.y);
+        });
+        var alice = game.Find<Player>();
+        Assert.Equal(0, alice.transform.rotation.eulerAngles.y);
+        game.Tap("drag Player 200");
+        var turned = alice.transform.rotation.eulerAngles.y;
+        Assert.NotEqual(0, turned);
+        var row = game.Server.Sessions[0].Rows[1];
+        game.Until(() => Math.Abs(float.Parse(row.ry) - turned) < 0.01f, 2, "alice's rotation on the server");
     }
 
     [Fact]

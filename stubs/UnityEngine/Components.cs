@@ -7,8 +7,10 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public static Camera main { get { return null; } }
-        public Vector3 ScreenToViewportPoint(Vector3 position) { return position; }
+        /// <summary>The stand-in's screen, in pixels.</summary>
+        public const float ScreenWidth = 1920, ScreenHeight = 1080;
+        public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
+        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / ScreenWidth, position.y / ScreenHeight, position.z); }
     }
 
     public class Canvas : Behaviour

@@ -181,6 +181,7 @@ namespace UnityEngine
             foreach (var b in live) if (!b.started && Alive(b)) { b.started = true; Send(b, "Start"); }
             if (Time.timeScale > 0) foreach (var b in live) if (Alive(b)) Send(b, "FixedUpdate");
             Triggers();
+            if (Input.pressed != null) foreach (var b in Input.pressed.components.OfType<MonoBehaviour>().ToArray()) if (Alive(b)) Send(b, "OnMouseDrag");
             foreach (var b in live) if (Alive(b)) Send(b, "Update");
             foreach (var c in coroutines.ToArray())
             {

@@ -82,13 +82,27 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Console.WriteLine(exception); }
     }
 
-    /// <summary>No mouse or touch here: taps come as the host's typed commands.</summary>
+    /// <summary>The left mouse button only, which the host presses over an object, moves and releases;
+    /// taps come as the host's typed commands.</summary>
     public static class Input
     {
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static float GetAxis(string axisName) { return 0; }
+        internal static GameObject pressed;
+        static bool down;
+        static float movedX;
+        public static Vector3 mousePosition { get; private set; }
+        public static bool GetMouseButton(int button) { return button == 0 && pressed != null; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
+        /// <summary>"Mouse X": this frame's move in pixels times 0.1, the sensitivity of the engine's default mouse axes.</summary>
+        public static float GetAxis(string axisName) { return axisName == "Mouse X" ? movedX * 0.1f : 0; }
+
+        /// <summary>The mouse for the next frame (for the host): held over an object, or released (null), at a position.</summary>
+        public static void Mouse(GameObject over, Vector3 position)
+        {
+            down = over != null && pressed == null;
+            movedX = over != null && !down ? position.x - mousePosition.x : 0;
+            pressed = over;
+            mousePosition = position;
+        }
     }
 }
 
