@@ -56,7 +56,7 @@ public static class Host
         for (float t = 0; t < seconds; t += FrameTime) Loop.Frame(FrameTime);
     }
 
-    /// <summary>One typed command: Type.Method, Type.field value, pause, resume or show.</summary>
+    /// <summary>One typed command: Type.Method, Type.field value, drag Type DX, pause, resume or show.</summary>
     public static string Command(string line)
     {
         line = line.Trim();
