@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 public class InGamePartyInfo : MonoBehaviour {
   public Image Avatar;
   public float FullHP;
@@ -35,14 +36,14 @@ public class InGamePartyInfo : MonoBehaviour {
       State=GC.bring(serverData.list[i],"State:");
       if(State=="Alive"){
         Avatar.sprite=Resources.Load("Characters/"+GC.bring(serverData.list[i],"PlayCharacter:")+"/"+GC.bring(serverData.list[i],"PlayCharacter:"),typeof(Sprite)) as Sprite;
-        HP=float.Parse(GC.bring(serverData.list[i],"HP:"));
+        HP=float.Parse(GC.bring(serverData.list[i],"HP:"), CultureInfo.InvariantCulture);
       }else if(State=="Dead") {
         DeadIcon.SetActive(true);
         HP=0;
       }
 
       if(FullHP==0){
-        FullHP=float.Parse(GC.bring(serverData.list[i],"HP:"));
+        FullHP=float.Parse(GC.bring(serverData.list[i],"HP:"), CultureInfo.InvariantCulture);
       }
       HPText.text=HP+"/"+FullHP;
       HPFill.transform.localScale=new Vector3(HP/FullHP,1f,1f);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 
 public class OtherPlayer : MonoBehaviour
@@ -187,24 +188,24 @@ public class OtherPlayer : MonoBehaviour
     Doing=GC.bring(serverData.list[i],"Doing:");
     PlayCharacter=GC.bring(serverData.list[i],"PlayCharacter:");
     Party=GC.bring(serverData.list[i],"Party:");
-    ATK=float.Parse(GC.bring(serverData.list[i],"ATK:"));
-    DEF=float.Parse(GC.bring(serverData.list[i],"DEF:"));
-    S0=float.Parse(GC.bring(serverData.list[i],"S0:"));
-    S1=float.Parse(GC.bring(serverData.list[i],"S1:"));
-    S2=float.Parse(GC.bring(serverData.list[i],"S2:"));
-    S3=float.Parse(GC.bring(serverData.list[i],"S3:"));
+    ATK=float.Parse(GC.bring(serverData.list[i],"ATK:"), CultureInfo.InvariantCulture);
+    DEF=float.Parse(GC.bring(serverData.list[i],"DEF:"), CultureInfo.InvariantCulture);
+    S0=float.Parse(GC.bring(serverData.list[i],"S0:"), CultureInfo.InvariantCulture);
+    S1=float.Parse(GC.bring(serverData.list[i],"S1:"), CultureInfo.InvariantCulture);
+    S2=float.Parse(GC.bring(serverData.list[i],"S2:"), CultureInfo.InvariantCulture);
+    S3=float.Parse(GC.bring(serverData.list[i],"S3:"), CultureInfo.InvariantCulture);
     if(FullHP==0){
-      FullHP=float.Parse(GC.bring(serverData.list[i],"HP:"));
+      FullHP=float.Parse(GC.bring(serverData.list[i],"HP:"), CultureInfo.InvariantCulture);
     }
-    HP=float.Parse(GC.bring(serverData.list[i],"HP:"));
+    HP=float.Parse(GC.bring(serverData.list[i],"HP:"), CultureInfo.InvariantCulture);
 
-    ry=float.Parse(GC.bring(serverData.list[i],"ry:"));
-    rx=float.Parse(GC.bring(serverData.list[i],"rx:"));
-    rz=float.Parse(GC.bring(serverData.list[i],"rz:"));
+    ry=float.Parse(GC.bring(serverData.list[i],"ry:"), CultureInfo.InvariantCulture);
+    rx=float.Parse(GC.bring(serverData.list[i],"rx:"), CultureInfo.InvariantCulture);
+    rz=float.Parse(GC.bring(serverData.list[i],"rz:"), CultureInfo.InvariantCulture);
     NewRotation=Quaternion.Euler(rx,ry,rz);
-    py=float.Parse(GC.bring(serverData.list[i],"py:"));
-    px=float.Parse(GC.bring(serverData.list[i],"px:"));
-    pz=float.Parse(GC.bring(serverData.list[i],"pz:"));
+    py=float.Parse(GC.bring(serverData.list[i],"py:"), CultureInfo.InvariantCulture);
+    px=float.Parse(GC.bring(serverData.list[i],"px:"), CultureInfo.InvariantCulture);
+    pz=float.Parse(GC.bring(serverData.list[i],"pz:"), CultureInfo.InvariantCulture);
     NewPosition=new Vector3(px,py,pz);
 
 

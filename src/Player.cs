@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class Player : MonoBehaviour {
@@ -103,13 +104,13 @@ public class Player : MonoBehaviour {
         }
         NewDoing = GC.bring(serverData.list[i],"Doing:");
         if(FullHP == 0f){
-            FullHP = float.Parse(GC.bring(serverData.list[i],"HP:"));
+            FullHP = float.Parse(GC.bring(serverData.list[i],"HP:"), CultureInfo.InvariantCulture);
         }
-        HP = float.Parse(GC.bring(serverData.list[i],"HP:"));
-        S0 = float.Parse(GC.bring(serverData.list[i],"S0:"));
-        S1 = float.Parse(GC.bring(serverData.list[i],"S1:"));
-        S2 = float.Parse(GC.bring(serverData.list[i],"S2:"));
-        S3 = float.Parse(GC.bring(serverData.list[i],"S3:"));
+        HP = float.Parse(GC.bring(serverData.list[i],"HP:"), CultureInfo.InvariantCulture);
+        S0 = float.Parse(GC.bring(serverData.list[i],"S0:"), CultureInfo.InvariantCulture);
+        S1 = float.Parse(GC.bring(serverData.list[i],"S1:"), CultureInfo.InvariantCulture);
+        S2 = float.Parse(GC.bring(serverData.list[i],"S2:"), CultureInfo.InvariantCulture);
+        S3 = float.Parse(GC.bring(serverData.list[i],"S3:"), CultureInfo.InvariantCulture);
         State = GC.bring(serverData.list[i],"State:");
         if(State == "Dead"){
             StartCoroutine(Dead());

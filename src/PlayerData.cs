@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 public class PlayerData : MonoBehaviour{
 	public float[] LevelsExp=new float[256];
@@ -77,7 +78,7 @@ public class PlayerData : MonoBehaviour{
       GC.SID=GC.bring(www.text,"SID:");
       int.TryParse(GC.bring(www.text,"CharacterLvl:"),out CharacterLvl);
       int.TryParse(GC.bring(www.text,"Lvl:"),out Lvl);
-      EXP=float.Parse(GC.bring(www.text,"EXP:"));
+      EXP=float.Parse(GC.bring(www.text,"EXP:"), CultureInfo.InvariantCulture);
       if(Lvl<255){
         AllExp=LevelsExp[Lvl+1];
       }else{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using UnityEngine.UI;
 
 public class PlayerInfo : MonoBehaviour
@@ -72,7 +73,7 @@ public class PlayerInfo : MonoBehaviour
                 NameText.text = Name+ "[" + GC.bring(www.text, "Lvl:") +"]";
                 int.TryParse(GC.bring(www.text, "CharacterLvl:"), out CharacterLvl);
                 int.TryParse(GC.bring(www.text, "Lvl:"), out Lvl);
-                EXP = float.Parse(GC.bring(www.text, "EXP:"));
+                EXP = float.Parse(GC.bring(www.text, "EXP:"), CultureInfo.InvariantCulture);
                 if (Lvl < 255)
                 {
                     AllExp = playerData.LevelsExp[Lvl + 1];
@@ -89,7 +90,7 @@ public class PlayerInfo : MonoBehaviour
                 LossText.text = Loss + string.Empty;
                 int.TryParse(GC.bring(www.text, "Killed:"), out Killed);
                 KilledText.text = Killed + string.Empty;
-                ChargeCount = float.Parse(GC.bring(www.text, "ChargeCount:"));
+                ChargeCount = float.Parse(GC.bring(www.text, "ChargeCount:"), CultureInfo.InvariantCulture);
                 if (ChargeCount < playerData.VipLevels[1])
                 {
                     VIP = 0;

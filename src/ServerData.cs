@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class ServerData : MonoBehaviour{
 	public string[] list;
@@ -47,12 +48,12 @@ public class ServerData : MonoBehaviour{
     	form.AddField("Name", playerData.Name);
     	form.AddField("Doing", player != null ? player.Doing : "Idle");
     	form.AddField("Target", player != null && player.Target != null ? player.Target.name : "null");
-    	form.AddField("px", position.x + "");
-    	form.AddField("py", position.y + "");
-    	form.AddField("pz", position.z + "");
-    	form.AddField("rx", rotation.x + "");
-    	form.AddField("ry", rotation.y + "");
-    	form.AddField("rz", rotation.z + "");
+    	form.AddField("px", position.x.ToString(CultureInfo.InvariantCulture));
+    	form.AddField("py", position.y.ToString(CultureInfo.InvariantCulture));
+    	form.AddField("pz", position.z.ToString(CultureInfo.InvariantCulture));
+    	form.AddField("rx", rotation.x.ToString(CultureInfo.InvariantCulture));
+    	form.AddField("ry", rotation.y.ToString(CultureInfo.InvariantCulture));
+    	form.AddField("rz", rotation.z.ToString(CultureInfo.InvariantCulture));
 		WWW www = new WWW(servers.server + "/games/IxtenoOnline/game/InGame/Sync.php", form);
 		yield return www;
 		Available = www.error == null && www.text.Contains("data is : ");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -51,7 +52,7 @@ public class Skills : MonoBehaviour{
     	form.AddField("SID", GC.SID);
     	form.AddField("Name", playerData.Name);
     	form.AddField("Target", player.otherPlayer.Name);
-    	form.AddField("ATK", Damage+"");
+    	form.AddField("ATK", Damage.ToString(CultureInfo.InvariantCulture));
 		WWW www = new WWW(servers.server + "/games/IxtenoOnline/game/InGame/MinusHP.php",form);
 		yield return www;
         if(www.text.Contains("done")){
