@@ -78,9 +78,10 @@ public class AdsController : MonoBehaviour {
 		WWW www = new WWW (servers.server + "/games/IxtenoOnline/game/Sys/GetRewardAds.php",form);
 
 		yield return www;
-		// Any reply not containing "done", including a failed request, starts the request again,
-		// with no limit on retries.
+		// Any reply not containing "done", including a failed request, starts the request again
+		// a second later.
 		if (!www.text.Contains("done")) {
+			yield return new WaitForSeconds (1f);
 			StartCoroutine (GetRewardAds ());
 		}
 		else {

@@ -168,7 +168,9 @@ public class GameController : MonoBehaviour{
         playerData.Get=true;
       }
     }else{
+      yield return new WaitForSeconds(1f);
       StartCoroutine(ChangeState());
+      yield break;
     }
     LoadingScreen.SetActive(false);
   }

@@ -91,6 +91,7 @@ public class PartyInfo : MonoBehaviour
         }
         else
         {
+            yield return new WaitForSeconds(1f);
             StartCoroutine(GetData());
         }
     }

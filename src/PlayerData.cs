@@ -31,6 +31,8 @@ public class PlayerData : MonoBehaviour{
   float timer;
   public float SyncTime=0.5f;
   bool changedState;
+  bool stateSent;
+  bool firstLoginSent;
   public GameController GC;
   public Servers servers;
   public string dataState="waiting";
@@ -50,7 +52,10 @@ public class PlayerData : MonoBehaviour{
 	  	if(GC.state=="Waiting" || GC.state=="Playing"){
         timer=0;
         if(changedState==false){
-          StartCoroutine(ChangeState());
+          if(!stateSent){
+            stateSent=true;
+            StartCoroutine(ChangeState());
+          }
         }else{
 	  		  StartCoroutine(GetData());
         }
@@ -125,7 +130,8 @@ public class PlayerData : MonoBehaviour{
         GC.AlertOtherLoggedScreen.SetActive(true);
         Time.timeScale=0;
       }
-      if(GC.bring(www.text,"FirstLogin:")=="YES"){
+      if(GC.bring(www.text,"FirstLogin:")=="YES" && !firstLoginSent){
+        firstLoginSent=true;
         StartCoroutine(ChangeFirstLogin());
       }
     }else if(www.text=="Player Not Exist"){
@@ -141,6 +147,7 @@ public class PlayerData : MonoBehaviour{
     WWW www=new WWW(servers.server+"/games/IxtenoOnline/game/OutGame/LoginSystem/Player/State.php",form);
     yield return www;
     if(www.error!=null){
+      yield return new WaitForSeconds(1f);
       StartCoroutine(ChangeState());
       print(www.error);
     }else{
@@ -160,6 +167,7 @@ public class PlayerData : MonoBehaviour{
       GC.LoginRewardCharacter();
     }else{
       print(www.error);
+      yield return new WaitForSeconds(1f);
       StartCoroutine(ChangeFirstLogin());
     }
   }

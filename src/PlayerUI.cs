@@ -255,6 +255,7 @@ public class PlayerUI : MonoBehaviour{
     	WWW www = new WWW(servers.server + "/games/IxtenoOnline/game/InGame/Reward.php",form);
     	yield return www;
     	if(!www.text.Contains("done")){
+    		yield return new WaitForSeconds(1f);
     		StartCoroutine(Reward());
     	}
     }
@@ -274,6 +275,7 @@ public class PlayerUI : MonoBehaviour{
         WWW www = new WWW(servers.server + "/games/IxtenoOnline/game/InGame/PlusHP.php",form);
         yield return www;
         if(!www.text.Contains("done")){
+            yield return new WaitForSeconds(1f);
             StartCoroutine(PLUSHP());
         }else{
             HPIcon.fillAmount = 0f;

@@ -72,6 +72,7 @@ public class Skills : MonoBehaviour{
             if(player != null){
                 player.playerUI.RespownButton.SetActive(true);
             }
+            yield return new WaitForSeconds(1f);
             StartCoroutine(MinusHP());
         }
     }
