@@ -91,7 +91,9 @@ public class Player : MonoBehaviour {
         }
 
         Move();
-        playerUI.LastPlayerState = State;
+        if(!playerUI.GameOverBool){
+            playerUI.LastPlayerState = State;
+        }
     }
 
     void FixedUpdate(){
@@ -111,8 +113,9 @@ public class Player : MonoBehaviour {
         S1 = float.Parse(GC.bring(serverData.list[i],"S1:"), CultureInfo.InvariantCulture);
         S2 = float.Parse(GC.bring(serverData.list[i],"S2:"), CultureInfo.InvariantCulture);
         S3 = float.Parse(GC.bring(serverData.list[i],"S3:"), CultureInfo.InvariantCulture);
+        bool wasDead = State == "Dead";
         State = GC.bring(serverData.list[i],"State:");
-        if(State == "Dead"){
+        if(State == "Dead" && !wasDead){
             StartCoroutine(Dead());
         }
     }

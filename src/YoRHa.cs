@@ -29,6 +29,8 @@ public class YoRHa : MonoBehaviour {
 			if (player.playerUI.RespawnBool) {
 				StopAllCoroutines ();
 				player.Busy = false;
+				Freezing = false;
+				LookAtTarget = false;
 				player.playerUI.RespawnBool = false;
 			}
 		// The literal "null" marks an empty request; it is reset at once so each request starts a
