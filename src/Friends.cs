@@ -54,6 +54,7 @@ public class Friends : MonoBehaviour
         list = www.text.Split(';');
         if (www.error == null && www.text.Contains("data is : "))
         {
+            if (saved.Length < list.Length) System.Array.Resize(ref saved, list.Length);
             for (int i = 0; i <= list.Length - 1; i++)
             {
                 if (saved[i] != list[i])

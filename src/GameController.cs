@@ -13,7 +13,7 @@ public class GameController : MonoBehaviour{
     if(PlayerPrefs.GetString("Language").Length<1){
       PlayerPrefs.SetString("Language","US");
     }
-    if(PlayerPrefs.GetString("Volume").Length>1){
+    if(PlayerPrefs.GetString("Volume").Length>0){
       AudioListener.volume=float.Parse(PlayerPrefs.GetString("Volume"));
     }else{
       AudioListener.volume=0.8f;

@@ -45,6 +45,8 @@ public class OutGame : MonoBehaviour
     public void INTERFACE()
     {
         GC.Click.Play();
+        FriendsClick = 0;
+        StoreClick = 0;
 
         ItemsP.gameObject.SetActive(false);
         PlayersP.gameObject.SetActive(true);

@@ -55,6 +55,12 @@ public class PartyInfo : MonoBehaviour
                 SetLeaderButton.SetActive(true);
                 KickBottun.SetActive(true);
             }
+            else
+            {
+                LeaderIcon.SetActive(false);
+                SetLeaderButton.SetActive(false);
+                KickBottun.SetActive(false);
+            }
         }
         DestroyVoid();
     }
@@ -176,7 +182,7 @@ public class PartyInfo : MonoBehaviour
         }
         if (Deleted)
         {
-            if (!InstDestroyEffect)
+            if (!InstDestroyEffect && PlayCharacterObj != null)
             {
                 PlayCharacterObj.AddComponent<CharacterRespawnSmoke>();
                 InstDestroyEffect = true;

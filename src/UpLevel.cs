@@ -71,7 +71,7 @@ public class UpLevel : MonoBehaviour
 
             GC.Notices();
         }
-        else
+        else if (www.text == "Up Level")
         {
             if (www.text == "Up Level")
             {

@@ -36,8 +36,7 @@ namespace UPersian.Components
                 var editText = string.Empty;
                 for (int i = 0; i < originalLines.Count; i++)
                 {
-                    if (i < originalLines.Count - 1 &&
-                        (editText.Length <= 0 || editText[editText.Length - 1] != '\n'))
+                    if (i < originalLines.Count - 1)
                     {
                         int startPos = originalLines[i].startCharIdx;
                         int length = originalLines[i + 1].startCharIdx - originalLines[i].startCharIdx;
