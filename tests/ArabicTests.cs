@@ -30,6 +30,8 @@ public class ArabicTests
         Assert.Equal("سلام", text.BaseText);
         text.text = "سلام\nرقم";
         Assert.Equal("\uFEE1\uFEFC\uFEB3" + System.Environment.NewLine + "\uFEE2\uFED7\uFEAD", text.text);
+        text.text = "سلام\nرقم\nر";
+        Assert.Equal("\uFEE1\uFEFC\uFEB3" + System.Environment.NewLine + "\uFEE2\uFED7\uFEAD" + System.Environment.NewLine + "\uFEAD", text.text);
         text.SetRTLText("ر");
         Assert.Equal("\uFEAD", text.BaseText);
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -77,6 +78,16 @@ public class Game : IDisposable
     public T Find<T>() { return Host.Scene().SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault(); }
 
     public GameServer.Player Player(string name) { return Server.ByName(name); }
+
+    /// <summary>The server stand-in answers the path as a lost request (404) while the condition holds; gives the count of posts to it.</summary>
+    public Func<int> Fail(string path, Func<bool> lost)
+    {
+        var paths = (Dictionary<string, Func<NameValueCollection, string>>)typeof(GameServer).GetField("paths", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
+        var answer = paths[path];
+        int posts = 0;
+        lock (Server) paths[path] = form => { posts++; return lost() ? null : answer(form); };
+        return () => posts;
+    }
 
     /// <summary>A post of another client, straight to the server stand-in.</summary>
     public string Post(string path, params string[] fields)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,12 +33,20 @@ public class InGameTests
     public void APlayerNearAnotherUsesSkillsUntilTheOtherDiesAndWins()
     {
         using var game = Match();
+        // A device whose numbers have a decimal comma; the server's have a point.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         game.UntilShown("Target/Name: bob");
+        Assert.Equal(946.3333f, game.Find<OtherPlayer>().DEF);
         game.Server.Sessions[0].Rows[0].HP = 3000;
+        bool lost = true;
+        var hits = game.Fail("InGame/MinusHP.php", () => lost);
         game.Tap("PlayerUI.S0");
         var alice = game.Find<Player>();
         game.Until(() => alice.anim.state == "S0", 5, "alice's S0");
         game.Until(() => game.Find<DestroyObject>()?.name == "S0(Clone)", 5, "the S0 effect");
+        game.Wait(2);
+        Assert.InRange(hits(), 2, 6);
+        lost = false;
         game.UntilShown("bob/PlayerCanvas(Clone)/DMG Text(Clone): -", 5);
         game.UntilShown("GameOver/Rank: 1");
         Assert.Equal("Dead", game.Server.Sessions[0].Rows[0].State);
@@ -48,6 +57,21 @@ public class InGameTests
         game.Tap("PlayerUI.Out");
         game.UntilShown("Interface/Name: alice[");
         Assert.Equal("null", game.Player("alice").SID);
+    }
+
+    [Fact]
+    public void ALostRewardRequestIsSentAgainASecondLaterWithTheVictory()
+    {
+        using var game = Match();
+        bool lost = true;
+        var posts = game.Fail("InGame/Reward.php", () => lost);
+        game.Post("InGame/MinusHP.php", "SID", "s1", "Name", "alice", "Target", "bob", "ATK", "60000");
+        game.UntilShown("GameOver/Rank: 1");
+        game.Wait(2);
+        Assert.InRange(posts(), 2, 4);
+        lost = false;
+        game.Until(() => game.Player("alice").Victory == 1, 5, "the Victory");
+        Assert.Equal(0, game.Player("alice").Loss);
     }
 
     [Fact]
@@ -70,6 +94,27 @@ public class InGameTests
         game.Until(() => bob.anim.state == "S0", 5, "bob's S0");
         Assert.NotNull(bob.GetComponent<YoRHa>());
         game.Until(() => bob.GetComponentsInChildren<DestroyObject>().Length == 1, 1, "YoRHa's S0 effect");
+    }
+
+    [Theory]
+    [InlineData("GokuBlackRose")]
+    [InlineData("YoRHa")]
+    public void ARespawnDuringASkillFreesThePlayer(string character)
+    {
+        using var game = Match(inLobby: lobby =>
+        {
+            lobby.Player("alice").PlayCharacter = character;
+            lobby.Until(() => lobby.Find<PlayerData>().PlayCharacter == character, 3, character);
+        });
+        game.UntilShown("Target/Name: bob");
+        var alice = game.Find<Player>();
+        Assert.Contains(alice.GetComponentsInChildren<MonoBehaviour>(), c => c.GetType().Name == character);
+        game.Tap("PlayerUI.S0");
+        game.Until(() => alice.LookAtTarget && !alice.anim.applyRootMotion, 5, "alice's S0");
+        game.Tap("PlayerUI.Respawn");
+        Assert.False(alice.Busy);
+        Assert.False(alice.LookAtTarget);
+        Assert.True(alice.anim.applyRootMotion);
     }
 
     [Fact]

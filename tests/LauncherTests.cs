@@ -19,6 +19,21 @@ public class LauncherTests
     }
 
     [Fact]
+    public void ALostStateRequestIsSentAgainASecondLater()
+    {
+        using var game = new Game();
+        bool lost = true;
+        var posts = game.Fail("OutGame/LoginSystem/Player/State.php", () => lost);
+        game.Tap("Launcher.Name alice");
+        game.Tap("Launcher.Password pw");
+        game.Tap("Launcher.Login");
+        game.Wait(3);
+        Assert.InRange(posts(), 2, 4);
+        lost = false;
+        game.UntilShown("Interface/Name: alice[0]");
+    }
+
+    [Fact]
     public void AnEmptyFieldOrAWrongPasswordGivesANotice()
     {
         using var game = new Game();

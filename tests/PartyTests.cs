@@ -15,7 +15,7 @@ public class PartyTests
     [Fact]
     public void TheLeaderInvitesSeesMembersAndKicksOrHandsOver()
     {
-        using var game = Lobby("bob", "carol");
+        using var game = Lobby("bob", "carol", "dave");
         game.Tap("PlayerInfo.TargetName bob");
         game.Tap("PlayerInfo.Set");
         game.UntilShown("PlayerInfoUI/Name: bob[0]");
@@ -40,7 +40,9 @@ public class PartyTests
         game.UntilShown("PlayerInfoUI/Name: bob[0]");
 
         Assert.Equal("Joined", game.Join("carol"));
+        Assert.Equal("Joined", game.Join("dave"));
         game.UntilShown("Name: carol[Waiting]");
+        game.UntilShown("Name: dave[Waiting]");
         game.Tap("PartyInfo.Kick");
         game.UntilShown("Notification(Clone)/Text: The player was kicked");
         game.UntilShown("Notification(Clone)/Text: bob Out of party", 5);
@@ -50,7 +52,10 @@ public class PartyTests
         game.UntilShown("Notification(Clone)/Text: The leader was changed");
         game.Until(() => !game.Screen.Contains("NextPlace"), 5, "the place buttons to go");
         Assert.DoesNotContain("PartyPrefabe(Clone)/Kick/Label", game.Screen);
-        Assert.Contains("PartyPrefabe(Clone)/LeaderIcon", game.Screen);
+        Assert.Single(game.Screen.Split('\n'), line => line.Contains("PartyPrefabe(Clone)/LeaderIcon"));
+        game.Post("OutGame/Party/SetLeader.php", "ID", game.Player("alice").Party, "PlayerID", game.Player("dave").ID, "MyID", game.Player("carol").ID);
+        game.Wait(3);
+        Assert.Single(game.Screen.Split('\n'), line => line.Contains("PartyPrefabe(Clone)/LeaderIcon"));
         game.UntilShown("Interface/PlayButton: OutGame/UI/PlayButton/ReadyUS");
         game.Wait(2);
         game.Tap("PlayButton.ButtonVoid");
@@ -61,6 +66,19 @@ public class PartyTests
         game.UntilShown("Notification(Clone)/Text: out from party");
         game.UntilShown("Interface/CreateParty/Label");
         Assert.Equal("null", game.Player("alice").Party);
+    }
+
+    [Fact]
+    public void AMemberWhoLeavesBeforeTheirDataComesIsTakenAway()
+    {
+        using var game = Lobby("bob");
+        game.Tap("Party.CREATE");
+        game.UntilShown("Interface/LeaveParty/Label");
+        game.Fail("Sys/PlayerData.php", () => true);
+        Assert.Equal("Joined", game.Join("bob"));
+        game.Until(() => game.Find<PartyInfo>() != null, 5, "bob's place");
+        game.Post("OutGame/Party/Out.php", "ID", "1", "PlayerID", game.Player("bob").ID, "NextLeader", "null");
+        game.Until(() => game.Find<PartyInfo>() == null, 5, "bob's place to go");
     }
 
     [Fact]
