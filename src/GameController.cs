@@ -37,7 +37,7 @@ public class GameController : MonoBehaviour{
     }
 
     GameObject UI=(GameObject)Resources.Load("OutGame/UI/Launcher");
-    GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation) as GameObject;
+    GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation);
     ins.transform.SetParent(UIP, false);
 
 
@@ -91,7 +91,7 @@ public class GameController : MonoBehaviour{
   }
   public void Notices(){
     GameObject not=(GameObject)Resources.Load("Sys/UI/Notices/Notification");
-    GameObject insObj=Instantiate(not, not.transform.position, not.transform.rotation) as GameObject;
+    GameObject insObj=Instantiate(not, not.transform.position, not.transform.rotation);
 
     insObj.transform.SetParent(NoticesP, false);
     insObj.GetComponent<NoticeInfo>().DestroyTime=DestroyNoticeTime;
@@ -100,7 +100,7 @@ public class GameController : MonoBehaviour{
   }
   public void UpLevelNotice(){
     GameObject not=(GameObject)Resources.Load("Sys/UI/Notices/UpLevelNotice");
-    GameObject insObj=Instantiate(not, not.transform.position, not.transform.rotation) as GameObject;
+    GameObject insObj=Instantiate(not, not.transform.position, not.transform.rotation);
 
     insObj.transform.SetParent(NoticesP, false);
     insObj.GetComponent<NoticeInfo>().DestroyTime=DestroyNoticeTime;
@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour{
     //create loading scene
     DestroyOldScene();
     GameObject ingame=(GameObject)Resources.Load("OutGame/UI/OutGame");
-    GameObject ins=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation) as GameObject;
+    GameObject ins=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation);
     ins.transform.SetParent(UIP, false);
     OutGameScene=ins;
     BackGroundMusic.Play();
@@ -139,7 +139,7 @@ public class GameController : MonoBehaviour{
     //create loading scene
     DestroyOldScene();
     GameObject ingame=(GameObject)Resources.Load("InGame/InGame");
-    GameObject ins=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation) as GameObject;
+    GameObject ins=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation);
     ins.transform.SetParent(UIP, false);
     InGameScene=ins;
   }

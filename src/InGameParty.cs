@@ -21,7 +21,7 @@ public class InGameParty : MonoBehaviour{
     for (int i = 0; i <= serverData.list.Length-2; i++){
       if(GC.bring(serverData.list[i],"Party:")!="null" && GC.bring(serverData.list[i],"Party:")==playerData.Party && GC.bring(serverData.list[i],"Name:")!=playerData.Name){
         GameObject UI=Prefabe;
-        GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation) as GameObject;
+        GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation);
         ins.transform.SetParent(Prefabe.transform.parent, false);
         ins.SetActive(true);
         ins.GetComponent<InGamePartyInfo>().i=i;

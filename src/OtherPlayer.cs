@@ -97,7 +97,7 @@ public class OtherPlayer : MonoBehaviour
 
  		//Create Player Sounds
  		GameObject UI=(GameObject)Resources.Load("InGame/Player/PlayerSounds");
-		GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation) as GameObject;
+		GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation);
 		ins.transform.SetParent(transform, false);
 		playerSounds=ins.GetComponent<PlayerSounds>();
 

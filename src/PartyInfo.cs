@@ -79,7 +79,7 @@ public class PartyInfo : MonoBehaviour
             PlayCharacter = party.GC.bring(www.text, "PlayCharacter:");
             Avatar.sprite = Resources.Load<Sprite>("Characters/" + PlayCharacter + "/" + PlayCharacter);
             GameObject RespawnEffect = Resources.Load<GameObject>("Characters/" + PlayCharacter + "/" + PlayCharacter);
-            GameObject Myself = (GameObject)Instantiate(RespawnEffect, RespawnEffect.transform.position, RespawnEffect.transform.rotation);
+            GameObject Myself = Instantiate(RespawnEffect, RespawnEffect.transform.position, RespawnEffect.transform.rotation);
             Transform[] allChildrenTransforms = Myself.GetComponentsInChildren<Transform>();
             foreach (Transform children in allChildrenTransforms)
             {
