@@ -113,10 +113,9 @@ public class GameController : MonoBehaviour{
     state="Waiting";
     //create loading scene
     DestroyOldScene();
-    GameObject ingame=(GameObject)Resources.Load("OutGame/UI/OutGame");
-    GameObject ins=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation);
-    ins.transform.SetParent(UIP, false);
-    OutGameScene=ins;
+    GameObject outgame=(GameObject)Resources.Load("OutGame/UI/OutGame");
+    OutGameScene=Instantiate(outgame, outgame.transform.position, outgame.transform.rotation);
+    OutGameScene.transform.SetParent(UIP, false);
     BackGroundMusic.Play();
   }
   public void LoginRewardCharacter(){
@@ -139,9 +138,8 @@ public class GameController : MonoBehaviour{
     //create loading scene
     DestroyOldScene();
     GameObject ingame=(GameObject)Resources.Load("InGame/InGame");
-    GameObject ins=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation);
-    ins.transform.SetParent(UIP, false);
-    InGameScene=ins;
+    InGameScene=Instantiate(ingame, ingame.transform.position, ingame.transform.rotation);
+    InGameScene.transform.SetParent(UIP, false);
   }
   void DestroyOldScene(){
     LoadingScreen.SetActive(true);

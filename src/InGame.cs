@@ -17,10 +17,9 @@ public class InGame : MonoBehaviour{
 		
 
 
-		GameObject Envi1 = Resources.Load<GameObject>("InGame/Env/"+GC.Place);
-		GameObject Envi2 = Instantiate(Envi1,Envi1.transform.position,Envi1.transform.rotation);
-		Envi2.transform.SetParent(GC.EnvP,false);
-		Environment = Envi2.gameObject;
+		GameObject environment = Resources.Load<GameObject>("InGame/Env/"+GC.Place);
+		Environment = Instantiate(environment,environment.transform.position,environment.transform.rotation);
+		Environment.transform.SetParent(GC.EnvP,false);
 
 		inGameEnv = Environment.GetComponent<InGameEnv>();
 		inGameEnv.inGame = this;

@@ -20,8 +20,7 @@ public class InGameParty : MonoBehaviour{
   public void Set(){
     for (int i = 0; i <= serverData.list.Length-2; i++){
       if(GC.bring(serverData.list[i],"Party:")!="null" && GC.bring(serverData.list[i],"Party:")==playerData.Party && GC.bring(serverData.list[i],"Name:")!=playerData.Name){
-        GameObject UI=Prefabe;
-        GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation);
+        GameObject ins=Instantiate(Prefabe, Prefabe.transform.position, Prefabe.transform.rotation);
         ins.transform.SetParent(Prefabe.transform.parent, false);
         ins.SetActive(true);
         ins.GetComponent<InGamePartyInfo>().i=i;

@@ -59,8 +59,8 @@ public class InterFace : MonoBehaviour
             if (CurrentPlayCharacterObj != null) Destroy(CurrentPlayCharacterObj);
 
 
-            GameObject tempbj = Resources.Load<GameObject>("Characters/" + playerData.PlayCharacter + "/" + playerData.PlayCharacter);
-            GameObject respawn_instant = Instantiate(tempbj, tempbj.transform.position, tempbj.transform.rotation);
+            GameObject character = Resources.Load<GameObject>("Characters/" + playerData.PlayCharacter + "/" + playerData.PlayCharacter);
+            GameObject respawn_instant = Instantiate(character, character.transform.position, character.transform.rotation);
             respawn_instant.AddComponent<CharacterRespawnTeleport>();
             respawn_instant.transform.SetParent(outGame.p0P, false);
             respawn_instant.AddComponent<RotateCharacter>();

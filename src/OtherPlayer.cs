@@ -96,8 +96,8 @@ public class OtherPlayer : MonoBehaviour
 
 
  		//Create Player Sounds
- 		GameObject UI=(GameObject)Resources.Load("InGame/Player/PlayerSounds");
-		GameObject ins=Instantiate(UI, UI.transform.position, UI.transform.rotation);
+ 		GameObject sounds=(GameObject)Resources.Load("InGame/Player/PlayerSounds");
+		GameObject ins=Instantiate(sounds, sounds.transform.position, sounds.transform.rotation);
 		ins.transform.SetParent(transform, false);
 		playerSounds=ins.GetComponent<PlayerSounds>();
 

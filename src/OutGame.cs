@@ -19,10 +19,9 @@ public class OutGame : MonoBehaviour
         playerData = GameObject.FindGameObjectWithTag("GameController").GetComponent<PlayerData>();
 
         print("out game env");
-        GameObject child = Resources.Load<GameObject>("OutGame/Env/Environment");
-        GameObject child_instant = Instantiate(child, child.transform.position, child.transform.rotation);
-        child_instant.transform.SetParent(GC.EnvP, false);
-        Environment = child_instant;
+        GameObject environment = Resources.Load<GameObject>("OutGame/Env/Environment");
+        Environment = Instantiate(environment, environment.transform.position, environment.transform.rotation);
+        Environment.transform.SetParent(GC.EnvP, false);
 
         Transform[] Envchilds = Environment.GetComponentsInChildren<Transform>();
         foreach (Transform Envchild in Envchilds)

@@ -239,9 +239,8 @@ public class Party : MonoBehaviour
                             if (objs[o] == null)
                             {
                                 GameObject prefab = Resources.Load<GameObject>("OutGame/UI/Party/PartyPrefabe");
-                                GameObject prefab_instant = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
-                                prefab_instant.transform.SetParent(P_objs[o], false);
-                                objs[o] = prefab_instant;
+                                objs[o] = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
+                                objs[o].transform.SetParent(P_objs[o], false);
                                 objs[o].GetComponent<PartyInfo>().saved = saved[n];
                                 objs[o].GetComponent<PartyInfo>().aid = GC.bring(list[i], "aid:");
                                 objs[o].GetComponent<PartyInfo>().ID = GC.bring(list[i], "ID:");

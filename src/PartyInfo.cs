@@ -78,9 +78,9 @@ public class PartyInfo : MonoBehaviour
             Name = party.GC.bring(www.text, "Name:");
             PlayCharacter = party.GC.bring(www.text, "PlayCharacter:");
             Avatar.sprite = Resources.Load<Sprite>("Characters/" + PlayCharacter + "/" + PlayCharacter);
-            GameObject RespawnEffect = Resources.Load<GameObject>("Characters/" + PlayCharacter + "/" + PlayCharacter);
-            GameObject Myself = Instantiate(RespawnEffect, RespawnEffect.transform.position, RespawnEffect.transform.rotation);
-            Transform[] allChildrenTransforms = Myself.GetComponentsInChildren<Transform>();
+            GameObject character = Resources.Load<GameObject>("Characters/" + PlayCharacter + "/" + PlayCharacter);
+            PlayCharacterObj = Instantiate(character, character.transform.position, character.transform.rotation);
+            Transform[] allChildrenTransforms = PlayCharacterObj.GetComponentsInChildren<Transform>();
             foreach (Transform children in allChildrenTransforms)
             {
                 if (children.gameObject.name == "Camera")
@@ -89,11 +89,10 @@ public class PartyInfo : MonoBehaviour
                     break;
                 }
             }
-            Myself.GetComponent<Animator>().applyRootMotion = false;
-            Myself.AddComponent<CharacterRespawnTeleport>();
-            Myself.transform.SetParent(transform, false);
-            Myself.AddComponent<RotateCharacter>();
-            PlayCharacterObj = Myself;
+            PlayCharacterObj.GetComponent<Animator>().applyRootMotion = false;
+            PlayCharacterObj.AddComponent<CharacterRespawnTeleport>();
+            PlayCharacterObj.transform.SetParent(transform, false);
+            PlayCharacterObj.AddComponent<RotateCharacter>();
         }
         else
         {

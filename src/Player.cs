@@ -50,10 +50,10 @@ public class Player : MonoBehaviour {
         anim = GetComponent<Animator> ();
 
         //Sounds Load:
-        GameObject PlayerSounds = Resources.Load<GameObject>("InGame/Player/PlayerSounds");
-        GameObject PlayerSounds1 = Instantiate(PlayerSounds, PlayerSounds.transform.position, PlayerSounds.transform.rotation);
-        PlayerSounds1.transform.SetParent(transform,false);
-        playerSounds = PlayerSounds1.GetComponent<PlayerSounds>();
+        GameObject sounds = Resources.Load<GameObject>("InGame/Player/PlayerSounds");
+        GameObject ins = Instantiate(sounds, sounds.transform.position, sounds.transform.rotation);
+        ins.transform.SetParent(transform,false);
+        playerSounds = ins.GetComponent<PlayerSounds>();
 
         Transform[] transforms = GetComponentsInChildren<Transform>();
         foreach(Transform t in transforms){
