@@ -256,7 +256,7 @@ public static class Host
             var env = Child<InGameEnv>("Woods", null);
             env.playersPosition = Go("PlayersPosition", env.transform);
             env.playerPositions = Enumerable.Range(0, 20).Select(i => Go("Position" + i, env.playersPosition.transform)).ToArray();
-            for (int i = 0; i < 20; i++) env.playerPositions[i].transform.localPosition = new Vector3(0, 0, i * 4);
+            for (int i = 0; i < env.playerPositions.Length; i++) env.playerPositions[i].transform.localPosition = new Vector3(0, 0, i * 4);
             env.players = Go("Players", env.transform);
             env.HightLights = new[] { Go("HightLight", env.transform) };
             env.map = Child<bl_MiniMap>("MiniMap", env.transform);
