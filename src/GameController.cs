@@ -90,8 +90,8 @@ public class GameController : MonoBehaviour{
     }
   }
   public void Notices(){
-    GameObject not=(GameObject)Resources.Load("Sys/UI/Notices/Notification");
-    GameObject insObj=Instantiate(not, not.transform.position, not.transform.rotation);
+    GameObject notice=(GameObject)Resources.Load("Sys/UI/Notices/Notification");
+    GameObject insObj=Instantiate(notice, notice.transform.position, notice.transform.rotation);
 
     insObj.transform.SetParent(NoticesP, false);
     insObj.GetComponent<NoticeInfo>().DestroyTime=DestroyNoticeTime;
@@ -99,8 +99,8 @@ public class GameController : MonoBehaviour{
     DestroyNoticeTime=1.5f;
   }
   public void UpLevelNotice(){
-    GameObject not=(GameObject)Resources.Load("Sys/UI/Notices/UpLevelNotice");
-    GameObject insObj=Instantiate(not, not.transform.position, not.transform.rotation);
+    GameObject notice=(GameObject)Resources.Load("Sys/UI/Notices/UpLevelNotice");
+    GameObject insObj=Instantiate(notice, notice.transform.position, notice.transform.rotation);
 
     insObj.transform.SetParent(NoticesP, false);
     insObj.GetComponent<NoticeInfo>().DestroyTime=DestroyNoticeTime;
